@@ -7,9 +7,9 @@ public class BlueCard : GameCard {
 	{
 		base.init ();
 		type = CardType.Blue;
-		// A value of -1 means nothing was set before Start, so a blue card defaults to 2.
+		// A value of -1 means nothing was set before Start, so a blue card defaults to 1.
 		if (cardValue == -1) {
-			SetValue(2);
+			SetValue(1);
 		}
 	}
 

@@ -429,8 +429,8 @@ public class GameMap : MonoBehaviour {
 		}
 		else if(dir == MoveDir.Left || dir == MoveDir.Right)
 		{
-			dx = 1 + 0.1f * dx;
 			dy = 1 - 0.05f * dx;
+			dx = 1 + 0.1f * dx;
 		}
 
 		return new Vector3(dx, dy, 1);
@@ -784,9 +784,7 @@ public class GameMap : MonoBehaviour {
 					int r = height - 1;
 					for(int i = 0; i < width; i++)
 					{
-						// The index uses height as the row stride where other code uses width; the
-						// two agree only on a square board.
-						if(cards[r * height + i] == null)
+						if(cards[r * width + i] == null)
 						{
 							empty.Add(new Vector2(r, i));
 						}
@@ -798,7 +796,7 @@ public class GameMap : MonoBehaviour {
 					int r = 0;
 					for(int i = 0; i < width; i++)
 					{
-						if(cards[r * height + i] == null)
+						if(cards[r * width + i] == null)
 						{
 							empty.Add(new Vector2(r, i));
 						}
@@ -810,7 +808,7 @@ public class GameMap : MonoBehaviour {
 					int c = width - 1;
 					for(int i = 0; i < height; i++)
 					{
-						if(cards[i * height + c] == null)
+						if(cards[i * width + c] == null)
 						{
 							empty.Add(new Vector2(i, c));
 						}
@@ -822,7 +820,7 @@ public class GameMap : MonoBehaviour {
 					int c = 0;
 					for(int i = 0; i < height; i++)
 					{
-						if(cards[i * height + c] == null)
+						if(cards[i * width + c] == null)
 						{
 							empty.Add(new Vector2(i, c));
 						}
