@@ -41,24 +41,14 @@ public static class Program
 		}
 	}
 
-	static string Name(GameCard card)
-	{
-		return card.type.ToString().Substring(0, 1) + card.cardValue;
-	}
-
 	static void Print(Scene scene, bool details)
 	{
-		string[] cells = new string[16];
-		foreach(GameCard card in scene.Cards())
-		{
-			cells[card.row * 4 + card.col] = Name(card);
-			if(details)
-			{
-				Console.WriteLine("{0} at ({1},{2}) position {3} scale {4}", Name(card), card.row, card.col, card.transform.localPosition, card.transform.localScale);
-			}
-		}
 		if(details)
 		{
+			foreach(GameCard card in scene.Cards())
+			{
+				Console.WriteLine("{0} at ({1},{2}) position {3} scale {4}", Scene.Name(card), card.row, card.col, card.transform.localPosition, card.transform.localScale);
+			}
 			Console.WriteLine("flashes: " + scene.Flashes());
 		}
 		for(int row = 0; row < 4; row++)
@@ -66,7 +56,7 @@ public static class Program
 			string text = "";
 			for(int col = 0; col < 4; col++)
 			{
-				text += (cells[row * 4 + col] ?? ".").PadRight(5);
+				text += scene.Cell(row, col).PadRight(5);
 			}
 			Console.WriteLine(text.TrimEnd());
 		}

@@ -91,6 +91,18 @@ public class Scene
 		return cards;
 	}
 
+	public static string Name(GameCard card)
+	{
+		return card.type.ToString().Substring(0, 1) + card.cardValue;
+	}
+
+	// What a cell shows: "." or the card's type letter and value, such as "B1" or "W12".
+	public string Cell(int row, int col)
+	{
+		GameCard card = Cards().Find(c => c.row == row && c.col == col);
+		return card == null ? "." : Name(card);
+	}
+
 	public int Flashes()
 	{
 		return cardsRoot.childCount - Cards().Count;
