@@ -270,9 +270,9 @@ namespace UnityEngine
 			frameCount++;
 			Time.realtimeSinceStartup += deltaTime;
 			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
-			foreach (GameObject go in objects.ToArray())
+			foreach (GameObject go in objects)
 			{
-				if (!go.destroyed && go.activeInHierarchy)
+				if (go.activeInHierarchy)
 				{
 					foreach (Component c in go.components)
 					{
