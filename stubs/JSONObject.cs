@@ -34,8 +34,7 @@ public class JSONObject
 	{
 		get
 		{
-			int i = type == Type.OBJECT ? keys.IndexOf(name) : -1;
-			return i < 0 ? null : list[i];
+			return HasField(name) ? list[keys.IndexOf(name)] : null;
 		}
 	}
 
@@ -54,14 +53,13 @@ public class JSONObject
 
 	public void SetField(string name, JSONObject obj)
 	{
-		int i = type == Type.OBJECT ? keys.IndexOf(name) : -1;
-		if (i < 0)
+		if (HasField(name))
 		{
-			AddField(name, obj);
+			list[keys.IndexOf(name)] = obj;
 		}
 		else
 		{
-			list[i] = obj;
+			AddField(name, obj);
 		}
 	}
 

@@ -293,21 +293,15 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour s in scripts)
 			{
-				if (!s.gameObject.destroyed)
-				{
-					s.Call("Update");
-				}
+				s.Call("Update");
 			}
 			List<Coroutine> due = coroutines.FindAll(co => co.yieldedInFrame < frameCount && co.resumeAt <= Time.realtimeSinceStartup);
 			coroutines.RemoveAll(co => due.Contains(co));
 			foreach (Coroutine co in due)
 			{
-				if (!co.owner.gameObject.destroyed)
-				{
-					Step(co);
-				}
+				Step(co);
 			}
-			foreach (GameObject go in toDestroy.ToArray())
+			foreach (GameObject go in toDestroy)
 			{
 				DestroyNow(go);
 			}
