@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 public class JsonObjectEquality : IEqualityComparer<JSONObject> {
 
@@ -13,7 +14,7 @@ public bool Equals(JSONObject x, JSONObject y){
 		switch ( x.type )
 		{
 		case JSONObject.Type.NULL:
-				return x.Equals(y);
+				return true;
 		case JSONObject.Type.BOOL:
 				return x.b == y.b;
 		case JSONObject.Type.NUMBER:
@@ -26,12 +27,12 @@ public bool Equals(JSONObject x, JSONObject y){
 				return false;
 			}
 			foreach (JSONObject node in x.list) {
-				if(!y.list.Contains(node)){
+				if(!y.list.Contains(node, this)){
 					return false;
 				}
 			}
 			foreach (JSONObject node in y.list) {
-				if(!x.list.Contains(node)){
+				if(!x.list.Contains(node, this)){
 					return false;
 				}
 			}
@@ -64,7 +65,7 @@ public bool Equals(JSONObject x, JSONObject y){
 	public int GetHashCode(JSONObject obj)
 	{
 	    if (obj == null) return 0;
-	    // 确保所有将被判断为"相同"的对象的哈希值相同
-	    return obj.ToString().GetHashCode(); 
+	    // 确保所有将被判断为"相同"的对象的哈希值相同: 数字有误差, 数组与对象不计顺序, 所以只按类型
+	    return (int)obj.type;
 	}
 }

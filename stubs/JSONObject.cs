@@ -1,5 +1,5 @@
 // Stand-in for the JSONObject library: a small replacement written from the scripts' calls. It
-// holds one JSON value, builds objects and arrays, writes JSON text, and compares by that text.
+// holds one JSON value, builds objects and arrays, and writes JSON text.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -116,15 +116,5 @@ public class JSONObject
 			sb.Append("null");
 			break;
 		}
-	}
-
-	public override bool Equals(object obj)
-	{
-		return obj is JSONObject && obj.ToString() == ToString();
-	}
-
-	public override int GetHashCode()
-	{
-		return ToString().GetHashCode();
 	}
 }

@@ -39,6 +39,8 @@ public class JsonObjectEqualityTests
 		JSONObject x = Object("a", Number(1.00001f), "b", Array(Number(1), Number(2)), "c", text, "d", new JSONObject());
 		JSONObject y = Object("d", new JSONObject(), "c", text, "b", Array(Number(2), Number(1)), "a", Number(1.00009f));
 		Assert.True(Same(x, y));
+		Assert.True(Same(Array(x, Number(1.00001f)), Array(Number(1.00009f), y)));
+		Assert.Contains(y, new System.Collections.Generic.HashSet<JSONObject>(new[] { x }, new JsonObjectEquality()));
 	}
 
 	[Fact]
