@@ -141,34 +141,34 @@ public class GameInput : MonoBehaviour {
 		{
 			// The offset is clamped to one card in the chosen direction and the other axis is
 			// zeroed; with cardWidth 100 a left drag of -250 becomes -100.
-			float minX = 0;
-			float maxX = -1*GameMap.instance.cardWidth;
-			dis.x = Mathf.Clamp(dis.x, maxX, minX);
+			float maxX = 0;
+			float minX = -1*GameMap.instance.cardWidth;
+			dis.x = Mathf.Clamp(dis.x, minX, maxX);
 			dis.y = 0;
 			break;
 		}
 		case GameMap.MoveDir.Right:
 		{
-			float minX = GameMap.instance.cardWidth;
-			float maxX = 0;
-			dis.x = Mathf.Clamp(dis.x, maxX, minX);
+			float maxX = GameMap.instance.cardWidth;
+			float minX = 0;
+			dis.x = Mathf.Clamp(dis.x, minX, maxX);
 			dis.y = 0;
 			break;
 		}
 		case GameMap.MoveDir.Up:
 		{
-			float minX = GameMap.instance.cardHeight;
-			float maxX = 0;
+			float maxY = GameMap.instance.cardHeight;
+			float minY = 0;
 			dis.x = 0;
-			dis.y = Mathf.Clamp(dis.y, maxX, minX);
+			dis.y = Mathf.Clamp(dis.y, minY, maxY);
 			break;
 		}
 		case GameMap.MoveDir.Down:
 		{
-			float minX = 0;
-			float maxX = -1*GameMap.instance.cardHeight;
+			float maxY = 0;
+			float minY = -1*GameMap.instance.cardHeight;
 			dis.x = 0;
-			dis.y = Mathf.Clamp(dis.y, maxX, minX);
+			dis.y = Mathf.Clamp(dis.y, minY, maxY);
 			break;
 		}
 		default:
