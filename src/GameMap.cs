@@ -213,7 +213,7 @@ public class GameMap : MonoBehaviour {
 		// Nine starting cards: a fixed pair of each type plus three random ones. Random.Range with
 		// ints excludes the upper bound, so the random values are 1..3.
 		int[] inits = new int[]{1,1,2,2,3,3,UnityEngine.Random.Range(1,4),UnityEngine.Random.Range(1,4),UnityEngine.Random.Range(1,4)};
-		for(int i = 0; i < 9; i++)
+		for(int i = 0; i < inits.Length; i++)
 		{
 			int row, col;
 			// Retries random cells until one is free; this needs at least nine cells on the board
@@ -367,10 +367,10 @@ public class GameMap : MonoBehaviour {
 				cards[i].upperDepth();
 				if(cards[i].type != GameCard.CardType.White)
 				{
-					int removeTargetRow, removeTargetCol;
-					getMoveTarget(cards[i], moveDir, out removeTargetRow, out removeTargetCol);
+					int targetRow, targetCol;
+					getMoveTarget(cards[i], moveDir, out targetRow, out targetCol);
 					// White cards do not get a merge flash here.
-					if(cards[removeTargetRow * width + removeTargetCol] != null && canMerge(cards[i], removeTargetRow, removeTargetCol, moveDir))
+					if(cards[targetRow * width + targetCol] != null && canMerge(cards[i], targetRow, targetCol, moveDir))
 					{
 						// Flash objects are keyed by slot index so each frame reuses one object
 						// per card; endMove releases them all.
@@ -379,9 +379,8 @@ public class GameMap : MonoBehaviour {
 							GameObject go = ObjPoolManager.mSingleInstance.CreateGameObjectFromPrefabNoPool(cardsRoot, "Effect", "Prefabs/OnlyWhite", true);
 							mergeEffects.Add(i, go);
 						}
-						mergeEffects[i].transform.localPosition = (cards[i].transform.localPosition + cards[removeTargetRow * width + removeTargetCol].transform.localPosition) * 0.5f;
-						Vector3 ef = cardEffectScale(delta, moveDir);
-						mergeEffects[i].transform.localScale = ef;
+						mergeEffects[i].transform.localPosition = (cards[i].transform.localPosition + cards[targetRow * width + targetCol].transform.localPosition) * 0.5f;
+						mergeEffects[i].transform.localScale = cardEffectScale(delta, moveDir);
 					}
 				}
 			}
@@ -528,8 +527,8 @@ public class GameMap : MonoBehaviour {
 		{
 			if(cards[i] != null)
 			{
-				bool result2 = cards[i].finishMove();
-				result = result && result2;
+				bool cardFinished = cards[i].finishMove();
+				result = result && cardFinished;
 			}
 		}
 		return result;
@@ -608,7 +607,7 @@ public class GameMap : MonoBehaviour {
 
 				// The next card type after a spawn cycles Blue, Red, White, then back to Blue.
 				int next = (int)nextCardType + 1;
-				if(next > 3)
+				if(next > (int)GameCard.CardType.White)
 				{
 					nextCardType = GameCard.CardType.Blue;
 				}
