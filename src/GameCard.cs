@@ -83,8 +83,8 @@ public class GameCard : MonoBehaviour {
 
 	IEnumerator mergeCardImp()
 	{
-		(gameObject.GetComponent(typeof(Animation)) as Animation).Play("CardInGameHide");
-		(mergeTarget.gameObject.GetComponent(typeof(Animation)) as Animation).Play("CardInGameHide");
+		gameObject.animation.Play("CardInGameHide");
+		mergeTarget.gameObject.animation.Play("CardInGameHide");
 		yield return new WaitForSeconds(GameMap.instance.cardMergeTime);
 		// The merged card is added before both source cards go back to the pool.
 		addMergeCard();

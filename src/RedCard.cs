@@ -35,9 +35,9 @@ public class RedCard : GameCard {
 
 	IEnumerator showScoreImpl ()
 	{
-		(gameObject.GetComponent (typeof(Animation)) as Animation).Play ("CardInGameHide");
+		gameObject.animation.Play ("CardInGameHide");
 		yield return new WaitForSeconds (0.2f);
-		(gameObject.GetComponent (typeof(Animation)) as Animation).Play ("CardInGameShow");
+		gameObject.animation.Play ("CardInGameShow");
 		uiSprite.color = new Color (158.0f/255.0f, 94.0f /255.0f ,104.0f/255.0f);
 	}
 }

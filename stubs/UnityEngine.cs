@@ -65,12 +65,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component
 		{
-			return (T)GetComponent(typeof(T));
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return components.Find(c => type.IsInstanceOfType(c));
+			return (T)components.Find(c => c is T);
 		}
 
 		// The Unity 4 shortcut property.
@@ -124,11 +119,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component
 		{
 			return gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return gameObject.GetComponent(type);
 		}
 
 		internal virtual Component Copy()
