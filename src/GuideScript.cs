@@ -3,8 +3,7 @@ using UnityEngine;
 public class GuideStep
 {
 	/// <summary>
-	/// Presumably the guide manager calls startStep once while this flag is set, and base.startStep
-	/// clears it.
+	/// GuideManager calls startStep once while this flag is set, and base.startStep clears it.
 	/// </summary>
 	public bool isNewStep = true;
 
